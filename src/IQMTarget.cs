@@ -1,0 +1,7 @@
+/// <summary>
+/// Implemented by objects that redraw themselves when refresh is called.
+/// </summary>
+public interface IQMTarget
+{
+    void refresh();
+}
