@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using QuantumMoves;
+using static QuantumMoves;
 
 public class BarBorderController : MonoBehaviour {
 

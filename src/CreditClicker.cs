@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using QuantumMoves.Frame;
+using static QuantumMoves;
 using Parse;
 
 /// <summary>
@@ -38,9 +38,9 @@ public class CreditClicker : MonoBehaviour, IPointerClickHandler
 			clicks = 0;
 	}
 	void OneStarEachLevel() {
-		LevelConfig[] _levels = LevelManager.levels;
+		LevelConfig[] _levels = QuantumMoves.LevelManager.levels;
 		foreach (LevelConfig item in _levels) {
-			LevelManager.SaveStarEarned(item.levelName, 1);
+			QuantumMoves.LevelManager.SaveStarEarned(item.levelName, 1);
 		}
 		MainMenu.trackList.WriteTrackList ();
 	}

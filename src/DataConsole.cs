@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using QuantumMoves.Frame;
+using static QuantumMoves;
 
 /// <summary>
 /// Fake data readout shown while dragging. Each cycle types one physics value into one of the text

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using QuantumMoves.Frame;
+using static QuantumMoves;
 using Parse;
 
 /// <summary>
@@ -100,13 +100,13 @@ public class InGameGUI : MonoBehaviour
             levelName.text = value;
             // The level number is the 1-based position in LevelManager.levels. An unlisted level
             // shows 0.
-            levelNumber.text = (System.Array.IndexOf(LevelManager.levels, LevelManager.currentLevel.GetLevelConfig()) + 1).ToString();
+            levelNumber.text = (System.Array.IndexOf(QuantumMoves.LevelManager.levels, LevelManager.currentLevel.GetLevelConfig()) + 1).ToString();
         }
     }
 
     public void LearnMore()
     {
-        if (qFrame.running())
+        if (Frame.qFrame.running())
             return;
         MainMenuBehaviour.SetPrevious(null);
         MainMenu.ActivateMenu(MainMenu.science);
@@ -124,7 +124,7 @@ public class InGameGUI : MonoBehaviour
     {
         // New players (under 5 successes, under 3 fails, no star on "Move This") get the help box
         // automatically.
-        if (PlayerPrefs.GetInt("SUCCESSES") < 5 && PlayerPrefs.GetInt("FAILS") < 3 && LevelManager.GetStarEarned("Move This") < 1)
+        if (PlayerPrefs.GetInt("SUCCESSES") < 5 && PlayerPrefs.GetInt("FAILS") < 3 && QuantumMoves.LevelManager.GetStarEarned("Move This") < 1)
         {
             helpBox.ShowHelpBox();
         }

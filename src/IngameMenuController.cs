@@ -1,10 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using QuantumMoves;
+using static QuantumMoves;
 using System.Collections;
-using QuantumMoves.QuantumGame;
-using QuantumMoves.GUI_MiniGames;
-using QuantumMoves.UI;
 using DG.Tweening;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
@@ -119,7 +116,7 @@ public class IngameMenuController : MonoBehaviour, IPointerExitHandler, IPointer
 
     public void HideMenu () {
         MoveMenu (IngameMenuController.Placement.down);
-        InGameGUI.ShowLevelInfo (false);
+        QuantumMoves.InGameGUI.ShowLevelInfo (false);
     }
 
     public void SuccessfullCompletion()
@@ -138,7 +135,7 @@ public class IngameMenuController : MonoBehaviour, IPointerExitHandler, IPointer
     /// </summary>
     public void MoveMenu(Placement target)
     {
-        InGameGUI.helpBox.ShowHelpBox(false);
+        QuantumMoves.InGameGUI.helpBox.ShowHelpBox(false);
 
         Placement previousPosition = placement;
         placement = target;
@@ -148,7 +145,7 @@ public class IngameMenuController : MonoBehaviour, IPointerExitHandler, IPointer
             UpdateFunFact();
 
             // Negative level numbers show the tutorial conclusion instead of the score screen.
-            if (LevelManager.GetCurrentLevel() < 0) {
+            if (QuantumMoves.LevelManager.GetCurrentLevel() < 0) {
                 qmScoreScreen.gameObject.SetActive(false);
                 tutorialConclusion.SetActive(true);
             }
@@ -164,11 +161,11 @@ public class IngameMenuController : MonoBehaviour, IPointerExitHandler, IPointer
         topButton.interactable = placement != Placement.up;
         bottomButton.interactable = placement != Placement.down;
 
-        CheckNavigationButtons(LevelManager.GetCurrentLevel());
+        CheckNavigationButtons(QuantumMoves.LevelManager.GetCurrentLevel());
     }
 
     public void ShowStars(IQMLevel level) {
-        SetStarsEarned(LevelManager.GetStarEarned(level.GetName()));
+        SetStarsEarned(QuantumMoves.LevelManager.GetStarEarned(level.GetName()));
     }
 
     /// <summary>
@@ -176,7 +173,7 @@ public class IngameMenuController : MonoBehaviour, IPointerExitHandler, IPointer
     /// </summary>
     public void ScoreStars(IQMLevel level) {
         SetStarsEarned(0);
-        starsCoroutine = StartCoroutine (ScoreStars(LevelManager.GetStarEarned(level.GetName())));
+        starsCoroutine = StartCoroutine (ScoreStars(QuantumMoves.LevelManager.GetStarEarned(level.GetName())));
     }
 
     IEnumerator ScoreStars(int starsEarned) {
@@ -228,28 +225,28 @@ public class IngameMenuController : MonoBehaviour, IPointerExitHandler, IPointer
 
         // The buttons are swapped before this check, so they change even when the level has no
         // star and nothing loads.
-        if (LevelManager.GetStarEarned(LevelManager.currentLevel.GetName()) < 1)
+        if (QuantumMoves.LevelManager.GetStarEarned(LevelManager.currentLevel.GetName()) < 1)
             return;
 
         MoveMenu (Placement.middle);
 
-        InGameGUI.ShowLevelInfo (true);
-        InGameGUI.ShowHelpButton();
-		LevelManager.StartLevel (LevelManager.currentLevel.GetNextLevel(),1);
+        QuantumMoves.InGameGUI.ShowLevelInfo (true);
+        QuantumMoves.InGameGUI.ShowHelpButton();
+		QuantumMoves.LevelManager.StartLevel (LevelManager.currentLevel.GetNextLevel(),1);
 
-        CheckNavigationButtons(LevelManager.GetCurrentLevel());
+        CheckNavigationButtons(QuantumMoves.LevelManager.GetCurrentLevel());
     }
 
     public void PreviousLevel () {
         MoveMenu (Placement.middle);
 
-        int current = LevelManager.GetCurrentLevel();
+        int current = QuantumMoves.LevelManager.GetCurrentLevel();
 
         // Level 0 has no previous level, so only the menu moves.
         if (current > 0)
-            LevelManager.StartLevel (current - 1, -1);
+            QuantumMoves.LevelManager.StartLevel (current - 1, -1);
 
-        current = LevelManager.GetCurrentLevel();
+        current = QuantumMoves.LevelManager.GetCurrentLevel();
         CheckNavigationButtons(current);
     }
 
@@ -258,7 +255,7 @@ public class IngameMenuController : MonoBehaviour, IPointerExitHandler, IPointer
         retryButton.gameObject.SetActive(false);
         previousButton.gameObject.SetActive(true);
 
-        InGameGUI.ShowLevelInfo(true);
+        QuantumMoves.InGameGUI.ShowLevelInfo(true);
 
         MoveMenu(Placement.middle);
     }
@@ -279,10 +276,10 @@ public class IngameMenuController : MonoBehaviour, IPointerExitHandler, IPointer
         previousButton.interactable = currentLevel > 0;
 
         // Next needs a following level and at least one star on the current one.
-        bool enabled = currentLevel < LevelManager.levels.Length - 1 && LevelManager.GetStarEarned(LevelManager.currentLevel.GetName()) > 0;
+        bool enabled = currentLevel < QuantumMoves.LevelManager.levels.Length - 1 && QuantumMoves.LevelManager.GetStarEarned(LevelManager.currentLevel.GetName()) > 0;
 
         // Is the level the tutorial? Then its victory condition is 3 stars
-        enabled = currentLevel == -1 ? LevelManager.GetStarEarned(LevelManager.currentLevel.GetName()) == 3 : enabled;
+        enabled = currentLevel == -1 ? QuantumMoves.LevelManager.GetStarEarned(LevelManager.currentLevel.GetName()) == 3 : enabled;
 		
 		nextButton.interactable = enabled;
 
@@ -303,7 +300,7 @@ public class IngameMenuController : MonoBehaviour, IPointerExitHandler, IPointer
         previousButton.gameObject.SetActive(true);
 
         MainMenuBehaviour.SetPrevious (null);
-        MainLoop.ActivateQFrame (false);
+        QuantumMoves.MainLoop.ActivateQFrame (false);
         MainMenu.ActivateMenu (MainMenu.tracks);
 
         MoveMenu (Placement.down);

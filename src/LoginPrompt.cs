@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Parse;
 using DG.Tweening;
-using QuantumMoves;
+using static QuantumMoves;
 
 /// <summary>
 /// Slides a guest login prompt in after a number of completed frames, and each dismissal pushes the
@@ -32,7 +32,7 @@ public class LoginPrompt : MonoBehaviour {
             PlayerPrefs.SetInt("gameStart", 0);
         }
 
-        MainLoop.onframeCompleted += new MainLoop.OnFrameCompleted(CountFrameCompletion);
+        QuantumMoves.MainLoop.onframeCompleted += new MainLoop.OnFrameCompleted(CountFrameCompletion);
     }
 
 

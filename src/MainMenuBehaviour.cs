@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using QuantumMoves;
+using static QuantumMoves;
 
 public class MainMenuBehaviour : MonoBehaviour {
 
@@ -61,7 +61,7 @@ public class MainMenuBehaviour : MonoBehaviour {
 
     public void ActivateMenu(GameObject target) {
         // A null target means gameplay: the frame is activated and every menu is hidden.
-        MainLoop.ActivateQFrame(target == null);
+        QuantumMoves.MainLoop.ActivateQFrame(target == null);
         bool inGame = target == null;
         bool mainMenu = target == MainMenu.main;
 
@@ -90,7 +90,7 @@ public class MainMenuBehaviour : MonoBehaviour {
         int level = PlayerPrefs.GetInt ("CURRENT_LEVEL");
 
         ActivateMenu (null);
-        LevelManager.StartLevel (level, 0);
+        QuantumMoves.LevelManager.StartLevel (level, 0);
     }
 
     public void ClearProgress () {
@@ -101,11 +101,11 @@ public class MainMenuBehaviour : MonoBehaviour {
     public void SkipToBringHomeWater () {
         MainMenu.ActivateMenu (null);
 
-        for (int i = 0; i < LevelManager.levels.Length; i++) {
+        for (int i = 0; i < QuantumMoves.LevelManager.levels.Length; i++) {
             // Found by display name; if no level matches, the menus are still hidden and no level
             // starts.
-            if (LevelManager.levels[i].levelName == "Bring Home Water") {
-                LevelManager.StartLevel (LevelManager.levels[i], 0);
+            if (QuantumMoves.LevelManager.levels[i].levelName == "Bring Home Water") {
+                QuantumMoves.LevelManager.StartLevel (QuantumMoves.LevelManager.levels[i], 0);
                 break;
             }
         }

@@ -1,8 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using QuantumMoves;
-using QuantumMoves.QuantumGame;
+using static QuantumMoves;
 using Parse;
 using UnityEngine.UI;
 using DG.Tweening;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using QuantumMoves;
+using static QuantumMoves;
 
 public class ScienceScreenController : MonoBehaviour {
 

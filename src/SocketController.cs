@@ -120,7 +120,7 @@ public class SocketController : MonoBehaviour
 
         LevelConfig levelConfig = levels[requestFromSocket.level - 1];
 
-        QuantumMoves.LevelManager.StartLevel(levelConfig);
+        QuantumMoves.LevelManager.StartLevel(levelConfig, 0);
         QuantumMoves.InGameMenu.PlayAgain();
         QuantumMoves.Frame.gameObject.SetActive(true);
         QuantumMoves.MainMenu.ActivateMenu(null);
