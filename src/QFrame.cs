@@ -40,7 +40,7 @@ public class QFrame : MonoBehaviour
         public double unityYToPhysics(float y) { return yPhysMin + (y - frame.position.y) / frame.lossyScale.y * (yPhysMax - yPhysMin); }
     }
 
-    const int SUBSTEPS = 4;
+    const int SUBSTEPS = 8;
     QPhysics.LevelPhysics level;
     QPhysics.TargetArea targetArea;
     double[] xs;

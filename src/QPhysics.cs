@@ -78,21 +78,25 @@ public static class QPhysics
         return d;
     }
 
-    /// <summary>One Crank-Nicolson step: (1 + i dt H/2) psi' = (1 - i dt H/2) psi, which keeps the norm.</summary>
+    /// <summary>One Crank-Nicolson step: (1 + i dt H/2) psi' = (1 - i dt H/2) psi, which keeps the norm.
+    /// H is taken from the potential's lowest value, a shift that only changes the global phase but
+    /// keeps the step accurate for the low states.</summary>
     public static Complex[] Step(Complex[] psi, double[] potential, double dx, double mass, double dt)
     {
         int n = psi.Length;
         double off = -1 / (2 * mass * dx * dx);
+        double floor = double.MaxValue;
+        foreach (double v in potential) floor = Math.Min(floor, v);
         Complex half = new Complex(0, dt / 2);
         var diag = new Complex[n];
         var rhs = new Complex[n];
         for (int i = 0; i < n; i++)
         {
-            Complex h = psi[i] * (-2 * off + potential[i]);
+            Complex h = psi[i] * (-2 * off + potential[i] - floor);
             if (i > 0) h += off * psi[i - 1];
             if (i < n - 1) h += off * psi[i + 1];
             rhs[i] = psi[i] - half * h;
-            diag[i] = 1 + half * (-2 * off + potential[i]);
+            diag[i] = 1 + half * (-2 * off + potential[i] - floor);
         }
         return SolveTridiagonal(half * off, diag, half * off, rhs);
     }

@@ -56,6 +56,11 @@ namespace UnityEngine
             return null;
         }
 
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return GameObject.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+        }
+
         static Object Clone(Object original)
         {
             GameObject source = original as GameObject ?? ((Component)original).gameObject;

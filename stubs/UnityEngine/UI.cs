@@ -89,7 +89,19 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public string text = "";
+        string value = "";
+        /// <summary>The Text that shows what was typed.</summary>
+        public Text textComponent;
+
+        public string text
+        {
+            get { return value; }
+            set
+            {
+                this.value = value ?? "";
+                if (textComponent != null) textComponent.text = this.value;
+            }
+        }
     }
 
     public class CanvasScaler : Behaviour
