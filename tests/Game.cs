@@ -55,6 +55,13 @@ sealed class Game : IDisposable
         }
     }
 
+    /// <summary>Runs frames until a background answer has shown, ten seconds at most.</summary>
+    public void WaitFor(Func<bool> condition)
+    {
+        for (int i = 0; i < 600 && !condition(); i++) EngineLoop.Frame();
+        Run("wait 0.1");
+    }
+
     public static GameObject Object(string name)
     {
         return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);

@@ -97,7 +97,7 @@ public class MenuTests
     public void ReleaseCheckOffersBringHomeWater()
     {
         using var game = new Game(store: "{\"functions\": {\"checkrelease\": true}}");
-        game.Run("wait 1");
+        game.WaitFor(() => Game.Active("BringHomeWaterPanel"));
         game.Run("click BringHomeWaterButton");
         Assert.Equal("Bring Home Water", LevelManager.currentLevel.GetName());
     }

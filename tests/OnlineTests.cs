@@ -15,7 +15,8 @@ public class OnlineTests
 
     static void LogIn(Game game, string password)
     {
-        game.Run("type UsernameField ann", "type PasswordField " + password, "click LoginSubmit", "wait 0.5");
+        game.Run("type UsernameField ann", "type PasswordField " + password, "click LoginSubmit");
+        game.WaitFor(() => !Game.Active("LoginScreen") || Game.Active("AlertScreen"));
     }
 
     [Fact]
@@ -49,7 +50,8 @@ public class OnlineTests
         Assert.Null(ParseUser.CurrentUser);
         game.Run("key Return");
         Assert.False(Game.Active("AlertScreen"));
-        game.Run("type PasswordField pw", "key Return", "wait 0.5");
+        game.Run("type PasswordField pw", "key Return");
+        game.WaitFor(() => !Game.Active("LoginScreen"));
         Assert.Equal("ann", ParseUser.CurrentUser.Username);
     }
 
@@ -57,7 +59,8 @@ public class OnlineTests
     public void FacebookLoginCreatesTheLinkedUser()
     {
         using var game = new Game(facebookUser: "42");
-        game.Run("click LoginButton", "click FacebookButton", "wait 0.5");
+        game.Run("click LoginButton", "click FacebookButton");
+        game.WaitFor(() => !Game.Active("LoginScreen"));
         Assert.Equal("fb42", ParseUser.CurrentUser.Username);
         Assert.False(Game.Active("LoginScreen"));
     }
@@ -100,7 +103,7 @@ public class OnlineTests
         using var game = new Game(store: LoggedInStore);
         game.StartLevel();
         game.Deliver(Game.TARGET_X);
-        game.Run("wait 0.5");
+        game.WaitFor(() => Game.Object("Leaderboard").transform.childCount == 3);
         var mine = game.Stored("Highscore").Single(h => (string)h["username"] == "ann");
         Assert.Equal(PlayerPrefs.GetInt("Move This_HIGHSCORE"), (int)mine["score"]);
         Text[] rows = Game.Object("Leaderboard").GetComponentsInChildren<ParseHighscoreEntry>().Select(e => e.nameText).ToArray();
@@ -115,13 +118,13 @@ public class OnlineTests
         using var game = new Game(store: UserStore.Replace("]}}", "]" + Rivals + "}}"));
         game.StartLevel();
         game.Deliver(Game.TARGET_X);
-        game.Run("wait 0.5");
+        game.WaitFor(() => Game.Object("Leaderboard").transform.childCount == 2);
         Assert.DoesNotContain(game.Stored("Highscore"), h => (string)h["username"] == "ann");
         Assert.Equal(2, Game.Object("Leaderboard").transform.childCount);
         game.Run("click LoginHighscoreButton");
         Assert.True(Game.Active("LoginScreen"));
         LogIn(game, "pw");
-        game.Run("wait 0.5");
+        game.WaitFor(() => Game.Object("Leaderboard").transform.childCount == 3);
         Assert.Contains(game.Stored("Highscore"), h => (string)h["username"] == "ann");
         Assert.Contains("ann", Game.Object("Leaderboard").GetComponentsInChildren<ParseHighscoreEntry>().Select(e => e.nameText.text));
     }
@@ -135,7 +138,7 @@ public class OnlineTests
     public void NewsPagesWithWrapAroundAndOpensLinksAndLevels()
     {
         using var game = new Game(store: NewsStore);
-        game.Run("wait 0.5");
+        game.WaitFor(() => Game.Text("NewsTitle") == "First");
         Assert.Equal("First", Game.Text("NewsTitle"));
         game.Run("click NewsNext", "wait 0.3");
         Assert.Equal("Second", Game.Text("NewsTitle"));
@@ -169,16 +172,19 @@ public class OnlineTests
         try
         {
             using var game = new Game(competitionUrl: $"http://127.0.0.1:{port}/");
-            game.Run("wait 0.5", "click CompeteButton");
+            game.WaitFor(() => Game.Active("CompeteButton"));
+            game.Run("click CompeteButton");
             Assert.True(Game.Active("JoinPanel"));
             Assert.Equal("Spring cup", Game.Text("CompetitionDescription"));
             game.Run("type PinField 1234", "click JoinSend", "type PinField 12", "type NicknameField Ann", "click JoinSend", "wait 0.3");
             Assert.True(Game.Active("JoinPanel"));
             Assert.False(Game.Active("CompetitionLoader"));
-            game.Run("type PinField 9999", "click JoinSend", "wait 0.3");
+            game.Run("type PinField 9999", "click JoinSend");
+            game.WaitFor(() => Game.Active("StatusPanel"));
             Assert.Equal("WRONG PIN", Game.Text("StatusHeader"));
             Assert.Equal("TRY AGAIN", Game.Text("StatusButtonText"));
-            game.Run("click StatusButton", "type PinField 1234", "click JoinSend", "wait 0.3");
+            game.Run("click StatusButton", "type PinField 1234", "click JoinSend");
+            game.WaitFor(() => Game.Active("StatusPanel"));
             Assert.Equal("WELCOME Ann", Game.Text("StatusHeader"));
             Assert.Equal(7, PlayerPrefs.GetInt("COMPETITION_ID"));
             game.Run("click StatusButton");
@@ -189,11 +195,12 @@ public class OnlineTests
             game.Run("click StatusButton");
             game.StartLevel();
             game.Deliver(Game.TARGET_X);
-            game.Run("wait 0.3");
+            game.WaitFor(() => server.scores.Count > 0);
             var score = Assert.Single(server.scores);
             Assert.Equal("move_this", score.level);
 
-            game.Run("key Escape", "click CompeteButton", "click LeaveButton", "wait 1");
+            game.Run("key Escape", "click CompeteButton", "click LeaveButton");
+            game.WaitFor(() => !Game.Active("StatusPanel"));
             Assert.False(PlayerPrefs.HasKey("COMPETITION_ID"));
             Assert.False(Game.Active("StatusPanel"));
         }
@@ -205,7 +212,7 @@ public class OnlineTests
     {
         using var game = new Game();
         CompetitionManager.instance.joinCompetition(1234, "Ann");
-        game.Run("wait 0.5");
+        game.WaitFor(() => Game.Active("StatusPanel"));
         Assert.Equal("ERROR", Game.Text("StatusHeader"));
         Assert.Equal("TRY AGAIN", Game.Text("StatusButtonText"));
     }
