@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -22,6 +23,9 @@ public class PlayTests
         Assert.True(QuantumMoves.Frame.dragFidelity.rightBar.fillAmount > 0);
         Assert.Equal(3, QuantumMoves.Frame.dragFidelity.GetComponentsInChildren<BarBorderController>().Length);
         Assert.Equal(860, Game.DraggerScreen.x, 1);
+        Assert.Equal(3.6f, Game.Object("Target").transform.position.x, 2);
+        var graph = (Vectrosity.VectorLine)typeof(XMeanGraph).GetField("lineObject", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<XMeanGraph>());
+        Assert.InRange(graph.points2[0].x, 120, 170);
     }
 
     [Fact]

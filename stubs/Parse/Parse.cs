@@ -74,7 +74,6 @@ namespace Parse
 
         public object this[string key]
         {
-            get { return values[key] is JsonNode n ? n.Deserialize<object>() : values[key]; }
             set { values[key] = value; }
         }
 

@@ -11,8 +11,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetTrigger(string name) { parameters[name] = true; }
         public void ResetTrigger(string name) { parameters[name] = false; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) ? (int)v : 0; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
     }
 
     public class ParticleSystem : Component
@@ -41,8 +39,6 @@ namespace UnityEngine
     public class LineRenderer : Component
     {
         Vector3[] positions = new Vector3[0];
-        public int positionCount { get { return positions.Length; } set { System.Array.Resize(ref positions, value); } }
         public void SetPositions(Vector3[] points) { positions = (Vector3[])points.Clone(); }
-        public Vector3 GetPosition(int index) { return positions[index]; }
     }
 }

@@ -19,13 +19,12 @@ namespace UnityEngine
     public class WWW
     {
         public string text = "";
-        public string error;
         public bool isDone { get { return true; } }
 
         public WWW(string url)
         {
             try { text = Networking.UnityWebRequest.client.GetStringAsync(url).GetAwaiter().GetResult(); }
-            catch (Exception e) { error = e.Message; }
+            catch (Exception) { }
         }
     }
 }
@@ -52,7 +51,6 @@ namespace UnityEngine.Networking
         }
 
         public static UnityWebRequest Post(string uri, WWWForm formData) { return new UnityWebRequest(HttpMethod.Post, uri, formData.Content()); }
-        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(HttpMethod.Get, uri, null); }
 
         public void SetRequestHeader(string name, string value) { request.Headers.TryAddWithoutValidation(name, value); }
 

@@ -196,11 +196,6 @@ namespace UnityEngine
             return SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
         }
 
-        public static GameObject Find(string name)
-        {
-            return SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        }
-
         internal static List<GameObject> All() { return all; }
     }
 
@@ -213,7 +208,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
     }
 
     public class Behaviour : Component

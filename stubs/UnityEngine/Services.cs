@@ -95,8 +95,6 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-        public static void SetString(string key, string value) { Set(key, value); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
         public static void DeleteKey(string key)
@@ -111,12 +109,12 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Return, Escape, Space, A, D, U, LeftArrow, RightArrow, UpArrow, DownArrow }
+    public enum KeyCode { None, Return, Escape, Space, A, D, U }
 
     /// <summary>Set by the host for the next frame.</summary>
     public static class Input
     {
-        static bool held, wasHeld, down, up;
+        static bool held, wasHeld, down;
         static Vector3 position;
         static HashSet<KeyCode> pending = new HashSet<KeyCode>(), keys = new HashSet<KeyCode>();
 
@@ -133,7 +131,6 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             down = held && !wasHeld;
-            up = !held && wasHeld;
             wasHeld = held;
             keys = pending;
             pending = new HashSet<KeyCode>();
@@ -141,7 +138,6 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button) { return button == 0 && held; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
         public static bool GetButtonDown(string buttonName) { return buttonName == "Submit" && keys.Contains(KeyCode.Return); }

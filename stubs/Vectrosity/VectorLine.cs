@@ -15,7 +15,6 @@ namespace Vectrosity
         public float lineWidth;
         public Texture texture;
         public Transform drawTransform;
-        public int drawCount;
 
         public VectorLine(string name, List<Vector2> points, float width, LineType lineType, Joins joins)
         {
@@ -24,6 +23,6 @@ namespace Vectrosity
             lineWidth = width;
         }
 
-        public void Draw() { drawCount++; }
+        public void Draw() { }
     }
 }
