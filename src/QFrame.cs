@@ -76,7 +76,7 @@ public class QFrame : MonoBehaviour
     public void reset()
     {
         current = new QPhysics.Point { x = level.startX, amp = level.startAmp };
-        psi = QPhysics.GroundState(Potential_(current, true), dx, level.mass);
+        psi = QPhysics.GroundState(PotentialOf(current, true), dx, level.mass);
         physicsTime = 0;
         if (onFrameReset != null) onFrameReset();
     }
@@ -102,13 +102,13 @@ public class QFrame : MonoBehaviour
     public void updateSystemHook()
     {
         double dt = level.timeScale * Time.deltaTime;
-        double[] v = Potential_(current, true);
+        double[] v = PotentialOf(current, true);
         for (int i = 0; i < SUBSTEPS; i++) psi = QPhysics.Step(psi, v, dx, level.mass, dt / SUBSTEPS);
         physicsTime += dt;
         current.dTime = dt;
     }
 
-    double[] Potential_(QPhysics.Point tweezer, bool withWells)
+    double[] PotentialOf(QPhysics.Point tweezer, bool withWells)
     {
         var v = new double[xs.Length];
         for (int i = 0; i < xs.Length; i++)
@@ -129,7 +129,7 @@ public class QFrame : MonoBehaviour
         {
             targetX = x;
             targetAmp = current.amp;
-            target = QPhysics.GroundState(Potential_(new QPhysics.Point { x = x, amp = current.amp }, false), dx, level.mass);
+            target = QPhysics.GroundState(PotentialOf(new QPhysics.Point { x = x, amp = current.amp }, false), dx, level.mass);
         }
         return QPhysics.Overlap(target, psi, dx);
     }
@@ -143,7 +143,7 @@ public class QFrame : MonoBehaviour
 
     public double getEnergyMean()
     {
-        return QPhysics.Energy(psi, Potential_(current, true), dx, level.mass);
+        return QPhysics.Energy(psi, PotentialOf(current, true), dx, level.mass);
     }
 
     public double getPhysicsTime()
@@ -170,7 +170,7 @@ public class QFrame : MonoBehaviour
     /// <summary>The sampled potential, in world y.</summary>
     public float[] getPotential()
     {
-        double[] v = Potential_(current, true);
+        double[] v = PotentialOf(current, true);
         var y = new float[v.Length];
         for (int i = 0; i < v.Length; i++) y[i] = worldAxis.physicsYToUnity((float)v[i]);
         return y;
