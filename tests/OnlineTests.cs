@@ -79,21 +79,22 @@ public class OnlineTests
     {
         using var game = new Game();
         var prompt = (RectTransform)Game.Object("LoginPrompt").transform;
-        for (int i = 0; i < 4; i++) QuantumMoves.MainLoop.onframeCompleted();
-        game.Run("wait 1");
+        void Completions(int count)
+        {
+            for (int i = 0; i < count; i++) QuantumMoves.MainLoop.onframeCompleted();
+            game.Run("wait 1");
+        }
+        Completions(4);
         Assert.NotEqual(Vector2.zero, prompt.anchoredPosition);
-        QuantumMoves.MainLoop.onframeCompleted();
-        game.Run("wait 1");
+        Completions(1);
         Assert.Equal(Vector2.zero, prompt.anchoredPosition);
         Assert.True(Game.Active("DimmedBackground"));
         game.Run("click PromptDismissButton", "wait 1");
         Assert.NotEqual(Vector2.zero, prompt.anchoredPosition);
         Assert.False(Game.Active("DimmedBackground"));
-        for (int i = 0; i < 4; i++) QuantumMoves.MainLoop.onframeCompleted();
-        game.Run("wait 1");
+        Completions(4);
         Assert.NotEqual(Vector2.zero, prompt.anchoredPosition);
-        QuantumMoves.MainLoop.onframeCompleted();
-        game.Run("wait 1");
+        Completions(1);
         Assert.Equal(Vector2.zero, prompt.anchoredPosition);
     }
 
