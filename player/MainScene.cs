@@ -153,7 +153,7 @@ public static class MainScene
         fidelity.barBorderPrefab = BarBorderPrefab();
 
         var dragTargets = new GameObject("DragTargets").AddComponent<DragTargetCreator>();
-        dragTargets.transform.SetParent(frameObject.transform, false);
+        dragTargets.transform.SetParent(frame.qFrame.transform, false);
         var dragTarget = Prefab("DragTarget", 1, 1);
         dragTarget.AddComponent<Image>();
         dragTargets.dragTargetPrefab = dragTarget.AddComponent<DragTarget>();
@@ -320,7 +320,7 @@ public static class MainScene
         var play = Btn("PlayButton", main, "ID_PLAY", menus, "SetPreviousB", menus.main, 0, 100);
         On(play, toggle, "ToggleActive", menus.tracks);
         Btn("ContinueButton", main, "ID_CONTINUE", menus, "Continue", null, 0, 50);
-        var science = Btn("ScienceButton", main, "ID_SCIENCE", null, null, null, 0, 0);
+        var science = Btn("ScienceButton", main, "ID_SCIENCE", menus, "SetPreviousB", menus.main, 0, 0);
         var creditsButton = Btn("CreditsButton", main, "ID_CREDITS", menus, "SetPreviousB", menus.main, 0, -50);
         On(creditsButton, toggle, "ToggleActive", credits);
         Btn("VisitOnlineButton", main, "ID_VISIT_ONLINE", menus, "VisitOnline", null, 0, -100);
@@ -374,6 +374,7 @@ public static class MainScene
         scienceScreens.previous = Btn("SciencePrevious", scienceScreens.transform, "ID_PREVIOUS", scienceScreens, "Previous", null, -300, -250);
         Btn("ScienceClose", scienceScreens.transform, "ID_CLOSE", scienceScreens, "CloseScience", null, 450, 250);
         On(science, scienceScreens, "SetPreviousB", menus.main);
+        On(scienceTab, scienceScreens, "SetPreviousB", menus.main);
         On(science, toggle, "ToggleActive", menus.science);
 
         var creditsWriter = Obj("CreditList", credits.transform, 0, 0, 800, 500).AddComponent<CreditsWriter>();

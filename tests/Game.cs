@@ -33,6 +33,7 @@ sealed class Game : IDisposable
         // A new process would start with these statics unset.
         LevelManager.currentLevel = null;
         MainMenuBehaviour.previousScreen = null;
+        ScienceScreenController.previousScreen = null;
         SceneManager.Register(MainScene.BUILD_INDEX, MainScene.Build);
         SceneManager.LoadScene(MainScene.BUILD_INDEX);
         Run("wait 0.1");

@@ -124,6 +124,8 @@ public class MenuTests
     public void ScienceScreensPageWithEndsDisabledAndCloseReturns()
     {
         using var game = new Game();
+        game.Run("click PlayButton", "click ScienceTab", "click ScienceClose");
+        Assert.True(Game.Active("MainMenu"));
         game.Run("click ScienceButton");
         Assert.True(Game.Active("ScienceScreen1"));
         Assert.False(Game.Object("SciencePrevious").GetComponent<Button>().interactable);
@@ -134,6 +136,10 @@ public class MenuTests
         game.Run("click SciencePrevious");
         Assert.True(Game.Active("ScienceScreen2"));
         game.Run("click ScienceClose");
+        Assert.True(Game.Active("MainMenu"));
+        // Home leaves no previous screen; the Science button sets it again for Back.
+        game.StartLevel();
+        game.Run("click HomeButton", "key Escape", "click ScienceButton", "click BackButton");
         Assert.True(Game.Active("MainMenu"));
     }
 

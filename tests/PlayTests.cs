@@ -244,8 +244,10 @@ public class PlayTests
     [Fact]
     public void BringingTheWaterHomeWinsTheLastLevelAndShowsTheEndScreenOnce()
     {
-        using var game = new Game("{\"Move This_STARS\": 1, \"AD_Atom Builder\": 1, \"AD_Quantum Puzzles\": 1}");
-        game.StartLevel(2);
+        using var game = new Game("{\"AD_Atom Builder\": 1, \"AD_Quantum Puzzles\": 1}");
+        game.StartLevel();
+        game.Deliver(Game.TARGET_X);
+        game.Run("click NextLevelButton", "wait 1");
         BringHomeWater(game);
         Assert.True(PlayerPrefs.GetInt("Bring Home Water_STARS") >= 1);
         Assert.True(Game.Active("EndScreen"));
