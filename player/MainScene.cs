@@ -276,7 +276,8 @@ public static class MainScene
         score.newHighscore = Label("NewHighscore", scoreObject.transform, "ID_NEW_HIGHSCORE", -300, 180, false).gameObject;
         highscore.entryPrefab = LeaderboardRowPrefab();
 
-        var promptObject = Obj("LoginPrompt", ui.transform, 640, 1000, 600, 200);
+        // The prompt shows at anchored (0, 0): its holder is the screen's middle.
+        var promptObject = Obj("LoginPrompt", Obj("LoginPromptHolder", ui.transform, 640, 360, 0, 0).transform, 0, 500, 600, 200);
         var prompt = promptObject.AddComponent<LoginPrompt>();
         prompt.dimmedBackground = Img("DimmedBackground", ui.transform, 640, 360, 1280, 720, false);
         prompt.dimmedBackground.color = new Color(0, 0, 0, 0);

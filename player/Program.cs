@@ -22,6 +22,8 @@ public static class Program
 
         SceneManager.Register(MainScene.BUILD_INDEX, MainScene.Build);
         SceneManager.LoadScene(MainScene.BUILD_INDEX);
+        // The engine runs the scene's first frame before any input reaches it.
+        EngineLoop.Frame();
         var commands = new Commands();
         while (true)
         {

@@ -72,8 +72,8 @@ public class CompetitionManager : MonoBehaviour
         }));
     }
 
-    /// <summary>silent: leave without showing the outcome; the leave button passes false, so the
-    /// player sees it.</summary>
+    /// <summary>silent: leave without the loader or an error showing; otherwise the competition
+    /// view closes once the service has answered.</summary>
     public void leaveCompetition(bool silent)
     {
         WWWForm form = Form();
@@ -83,7 +83,7 @@ public class CompetitionManager : MonoBehaviour
         StartCoroutine(Send("leave", form, data =>
         {
             if (!silent)
-                viewManager.updateStatus("GOODBYE", "You have left the competition.", ViewStates.Default);
+                viewManager.SetScreens(ViewStates.Default);
         }, silent));
     }
 

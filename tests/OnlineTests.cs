@@ -88,6 +88,7 @@ public class OnlineTests
         Assert.NotEqual(Vector2.zero, prompt.anchoredPosition);
         Completions(1);
         Assert.Equal(Vector2.zero, prompt.anchoredPosition);
+        Assert.Equal(new Vector2(640, 360), (Vector2)Camera.main.WorldToScreenPoint(prompt.position));
         Assert.True(Game.Active("DimmedBackground"));
         game.Run("click PromptDismissButton", "wait 1");
         Assert.NotEqual(Vector2.zero, prompt.anchoredPosition);

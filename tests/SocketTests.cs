@@ -29,6 +29,7 @@ public class SocketTests
         NetworkStream stream = listener.AcceptTcpClient().GetStream();
         listener.Stop();
         SocketController socket = QuantumMoves.SocketController;
+        socket.socketEnabled = true;
         void Set(string field, object value) => typeof(SocketController).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(socket, value);
         Set("theStream", stream);
         Set("theWriter", new StreamWriter(stream));
@@ -57,9 +58,11 @@ public class SocketTests
         var moved = Ask("{\"type\": \"SET_CURSOR_POINT\", \"x\": 50, \"y\": -480}");
         Assert.Equal("MOVED_CURSOR_TO_POINT", (string)moved["type"]);
         Assert.Equal(20, QuantumMoves.Frame.qFrame.getCurrentPointPhysics().x, 3);
-        Ask("{\"type\": \"SET_CURSOR_POINT\", \"x\": 22, \"y\": -480}");
+        var movedAgain = Ask("{\"type\": \"SET_CURSOR_POINT\", \"x\": 22, \"y\": -480}");
         Assert.Equal(22, QuantumMoves.Frame.qFrame.getCurrentPointPhysics().x, 3);
+        // One step a request, none in the frames between.
         Assert.True((double)moved["simulatedTime"] > 0);
+        Assert.Equal(2 * (double)moved["simulatedTime"], (double)movedAgain["simulatedTime"], 9);
 
         writer.WriteLine("{\"type\": \"GO_TO_LEVEL\", \"level\": 3}");
         game.Run("wait 0.1");

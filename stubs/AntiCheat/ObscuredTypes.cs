@@ -7,7 +7,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         ObscuredInt(int value) { this.value = value; }
         public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
         public static implicit operator int(ObscuredInt value) { return value.value; }
-        public override string ToString() { return value.ToString(); }
     }
 
     public struct ObscuredFloat
@@ -16,7 +15,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         ObscuredFloat(float value) { this.value = value; }
         public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }
         public static implicit operator float(ObscuredFloat value) { return value.value; }
-        public override string ToString() { return value.ToString(); }
     }
 
     public struct ObscuredDouble
@@ -25,7 +23,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         ObscuredDouble(double value) { this.value = value; }
         public static implicit operator ObscuredDouble(double value) { return new ObscuredDouble(value); }
         public static implicit operator double(ObscuredDouble value) { return value.value; }
-        public override string ToString() { return value.ToString(); }
     }
 
     public struct ObscuredString
@@ -34,6 +31,5 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         ObscuredString(string value) { this.value = value; }
         public static implicit operator ObscuredString(string value) { return new ObscuredString(value); }
         public static implicit operator string(ObscuredString value) { return value.value; }
-        public override string ToString() { return value; }
     }
 }

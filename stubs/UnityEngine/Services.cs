@@ -18,8 +18,6 @@ namespace UnityEngine
         static readonly object gate = new object();
 
         public static void Log(object message) { Write(message, LogType.Log); }
-        public static void LogWarning(object message) { Write(message, LogType.Warning); }
-        public static void LogError(object message) { Write(message, LogType.Error); }
         public static void LogException(Exception e) { Write(e, LogType.Exception); }
 
         static void Write(object message, LogType type)
@@ -118,7 +116,6 @@ namespace UnityEngine
         static Vector3 position;
         static HashSet<KeyCode> pending = new HashSet<KeyCode>(), keys = new HashSet<KeyCode>();
 
-        public static Vector3 mousePosition { get { return position; } }
 
         public static void SetMouse(Vector2 screenPosition, bool pressed)
         {
@@ -153,7 +150,6 @@ namespace UnityEngine
     /// <summary>An orthographic camera looking down the z axis.</summary>
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
 
         public static Camera main

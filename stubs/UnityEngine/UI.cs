@@ -15,7 +15,6 @@ namespace UnityEngine.Events
         readonly List<(Object target, string method, object argument)> persistent = new List<(Object, string, object)>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 
         /// <summary>A call stored with the scene, as the engine's inspector stores it: a target,
         /// a method name and an optional argument. A copied object's calls point at the copy.</summary>
