@@ -113,15 +113,9 @@ namespace UnityEngine
     public static class Input
     {
         static bool held, wasHeld, down;
-        static Vector3 position;
         static HashSet<KeyCode> pending = new HashSet<KeyCode>(), keys = new HashSet<KeyCode>();
 
-
-        public static void SetMouse(Vector2 screenPosition, bool pressed)
-        {
-            position = screenPosition;
-            held = pressed;
-        }
+        public static void SetMouse(bool pressed) { held = pressed; }
 
         public static void PressKey(KeyCode key) { pending.Add(key); }
 

@@ -159,7 +159,7 @@ namespace UnityEngine.EventSystems
         static void Queue(Kind kind, Vector2 at, bool pressed)
         {
             position = at;
-            Input.SetMouse(at, pressed);
+            Input.SetMouse(pressed);
             queue.Add((kind, at));
         }
 
