@@ -55,7 +55,7 @@ public class CompetitionButton : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddField("parse_game_id", parse_game_id);
 
-        UnityEngine.Networking.UnityWebRequest unityWebRequest = UnityEngine.Networking.UnityWebRequest.Post(url, form);
+        using UnityEngine.Networking.UnityWebRequest unityWebRequest = UnityEngine.Networking.UnityWebRequest.Post(url, form);
 
         // The server expects the key in an "api-key" header, not in the form.
         unityWebRequest.SetRequestHeader("api-key", api_key);

@@ -112,7 +112,7 @@ public class CompetitionManager : MonoBehaviour
     {
         if (!silent)
             viewManager.ShowLoader();
-        UnityWebRequest request = UnityWebRequest.Post(getUrl(path), form);
+        using UnityWebRequest request = UnityWebRequest.Post(getUrl(path), form);
         request.SetRequestHeader("api-key", ApiKey);
         yield return request.Send();
 

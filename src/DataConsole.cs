@@ -135,8 +135,8 @@ public class DataConsole : MonoBehaviour
                 }
             case 2:
                 {
-                    string fidelityString = (QuantumMoves.Frame.qFrame.fidelity() * 10000000).ToString("0");
-                    dataString = "fidelity:0." + ReduceString(fidelityString);
+                    string fidelityString = QuantumMoves.Frame.qFrame.fidelity().ToString("0.0000000");
+                    dataString = "fidelity:" + fidelityString.Substring(0, 2) + ReduceString(fidelityString.Substring(2));
                     break;
                 }
             case 3: 

@@ -32,6 +32,10 @@ public class FacebookLogin : MonoBehaviour {
 		LoginManager.OnOpen += Logout;
     }
 
+	void OnDestroy() {
+		LoginManager.OnOpen -= Logout;
+	}
+
     private void InitCallback()    {
 		// The button only becomes usable once the SDK is ready.
 		fbButton.interactable = true;

@@ -89,10 +89,10 @@ public class HelpBox : MonoBehaviour
         {
             currentHelp = levelHelpSize - 1;
         }
-        activeDots[currentHelp].GetComponent<Image>().DOFade(1, 0.4f);
-        // The previous dot fades after the new one, so when both are the same (a single entry), it
-        // ends faded out.
+        // The previous dot fades before the new one, so when both are the same (a single entry), it
+        // ends shown.
         activeDots[prevHelp].GetComponent<Image>().DOFade(0, 0.4f);
+        activeDots[currentHelp].GetComponent<Image>().DOFade(1, 0.4f);
         tutorialAnimation.SetTrigger(LevelManager.currentLevel.GetLevelConfig().levelHelpList[currentHelp].ToString());
     }
 }

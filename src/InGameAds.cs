@@ -89,7 +89,11 @@ public class InGameAds : MonoBehaviour {
         
         string link = currentAd.standAloneLink;
 
+#if UNITY_ANDROID
         link = currentAd.androidLink;
+#elif UNITY_IOS
+        link = currentAd.iOSLink;
+#endif
 
         Dismiss();
         Application.OpenURL(link);

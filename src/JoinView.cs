@@ -32,9 +32,11 @@ public class JoinView : MonoBehaviour {
 			return;
 		}
 
-		// Convert.ToInt32 throws on non-digit text or a value beyond int range. The length check
-		// does not prevent this.
-		int pin = System.Convert.ToInt32(pin_txt.text);
+		// A PIN that is not a number, or beyond int range, is ignored as well.
+		int pin;
+		if (!int.TryParse(pin_txt.text, out pin)) {
+			return;
+		}
 
 		CompetitionManager.instance.joinCompetition(pin, nick_txt.text);
 

@@ -83,6 +83,12 @@ public class SocketController : MonoBehaviour
   void Update () {
   }
 
+  void OnDestroy()
+  {
+    if (client != null) client.Close();
+    if (server != null) server.Stop();
+  }
+
   /// <summary>
   /// Polls once per frame and handles at most one line each frame.
   /// </summary>

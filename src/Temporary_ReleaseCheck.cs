@@ -11,6 +11,11 @@ public class Temporary_ReleaseCheck : MonoBehaviour
         LoginManager.OnClose += CheckRelease;
     }
 
+    private void OnDestroy()
+    {
+        LoginManager.OnClose -= CheckRelease;
+    }
+
     /// <summary>
     /// Unsubscribes at once so the cloud check runs a single time per object.
     /// </summary>
@@ -18,10 +23,10 @@ public class Temporary_ReleaseCheck : MonoBehaviour
     {
         LoginManager.OnClose -= CheckRelease;
         // The continuation can run off the main thread, so it only sets a flag and Update applies
-        // the result.
+        // the result. A failed call counts as a "no".
         ParseCloud.CallFunctionAsync<bool>("checkrelease", null).ContinueWith(t =>
         {
-            if (t.Result == true)
+            if (!t.IsFaulted && t.Result == true)
                 shouldActivate = 1;
             else
                 shouldActivate = -1;

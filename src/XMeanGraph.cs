@@ -42,9 +42,8 @@ public class XMeanGraph : MonoBehaviour
         for (int i = 0; i < lineObject.points2.Count; i++)
         {
             Vector2 point = lineObject.points2[i];
-            // Points are spread evenly from the bottom to the top; with a single point the divisor
-            // is 0.
-            point.y = (i) * widthHeight.height / (lineObject.points2.Count - 1 );
+            // Points are spread evenly from the bottom to the top; a single point sits at the bottom.
+            point.y = (i) * widthHeight.height / Mathf.Max(lineObject.points2.Count - 1, 1);
             lineObject.points2[i] = point;
         }
     }

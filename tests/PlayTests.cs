@@ -212,7 +212,7 @@ public class PlayTests
         game.Run("click AdOpenLink");
         Assert.False(Game.Active("AdsCanvas"));
         Assert.Equal(1, PlayerPrefs.GetInt("AD_Quantum Puzzles"));
-        Assert.True(game.Logged("Application.OpenURL: https://play.example/quantum-puzzles"));
+        Assert.True(game.Logged("Application.OpenURL: https://games.example/quantum-puzzles"));
         game.Run("click PlayAgainButton");
         game.Deliver(Game.TARGET_X);
         Assert.False(Game.Active("AdsCanvas"));

@@ -36,7 +36,7 @@ namespace UnityEngine.Networking
         public string text { get; internal set; } = "";
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         internal static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly HttpRequestMessage request;
@@ -75,6 +75,8 @@ namespace UnityEngine.Networking
             });
             return op;
         }
+
+        public void Dispose() { request.Dispose(); }
     }
 }
 
