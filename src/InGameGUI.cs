@@ -45,7 +45,7 @@ public class InGameGUI : MonoBehaviour
         {
             // The seconds value is scaled by 100 and formatted "00:00". For example, 12.34 shows
             // as 12:34.
-            timerText.text = (value * 100).ToString("00:00");
+            timerText.text = (value * 100).ToString(GameConstants.TIME_FORMAT);
         }
     }
 
@@ -124,14 +124,14 @@ public class InGameGUI : MonoBehaviour
     {
         // New players (under 5 successes, under 3 fails, no star on "Move This") get the help box
         // automatically.
-        if (PlayerPrefs.GetInt("SUCCESSES") < 5 && PlayerPrefs.GetInt("FAILS") < 3 && QuantumMoves.LevelManager.GetStarEarned("Move This") < 1)
+        if (PlayerPrefs.GetInt(GameConstants.PLAYER_PREFS_SUCCESS) < 5 && PlayerPrefs.GetInt(GameConstants.PLAYER_PREFS_FAILS) < 3 && QuantumMoves.LevelManager.GetStarEarned("Move This") < 1)
         {
             helpBox.ShowHelpBox();
         }
-        else if (PlayerPrefs.GetInt("FAILS") > 8)
+        else if (PlayerPrefs.GetInt(GameConstants.PLAYER_PREFS_FAILS) > 8)
         {
             // After more than 8 fails, the counter resets and help opens again.
-            PlayerPrefs.SetInt("FAILS", 0);
+            PlayerPrefs.SetInt(GameConstants.PLAYER_PREFS_FAILS, 0);
             helpBox.ShowHelpBox();
         }
         else

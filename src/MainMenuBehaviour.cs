@@ -87,7 +87,7 @@ public class MainMenuBehaviour : MonoBehaviour {
     }
 
     public void Continue () {
-        int level = PlayerPrefs.GetInt ("CURRENT_LEVEL");
+        int level = PlayerPrefs.GetInt (GameConstants.PLAYER_PREFS_CURRENT_LEVEL);
 
         ActivateMenu (null);
         QuantumMoves.LevelManager.StartLevel (level, 0);

@@ -58,13 +58,13 @@ public class QMScoreScreen : MonoBehaviour {
         }
         // The time score scales linearly to 200000 at the time limit and clamps beyond it; half
         // the limit gives 100000.
-        return Mathf.FloorToInt(Mathf.InverseLerp(0f, currentLevel.GetTimeLimit(), time)*200000);
+        return Mathf.FloorToInt(Mathf.InverseLerp(0f, currentLevel.GetTimeLimit(), time)*GameConstants.TIME_SCORE_SCALE);
     }
 
     ObscuredInt CalculateFidelityScore(ObscuredDouble fidelity) {
         // Squared fidelity times 800000: 0.5 gives 200000, 1.0 gives 800000, so the most total is
         // one million.
-        return Mathf.FloorToInt(Mathf.Pow((float)(fidelity), 2) * 800000);
+        return Mathf.FloorToInt(Mathf.Pow((float)(fidelity), 2) * GameConstants.FIDELITY_SCORE_SCALE);
     }
 
     public void DeactivateScoreScreen () {
@@ -141,12 +141,12 @@ public class QMScoreScreen : MonoBehaviour {
     }
 
     void UpdateScoreTexts(double fidelity, float time, int totalScore) {
-        timeText.text = time.ToString("00:00");
-        fidelityText.text = fidelity.ToString("0.000");
-        scoreText.text = totalScore.ToString("000,000");
+        timeText.text = time.ToString(GameConstants.TIME_FORMAT);
+        fidelityText.text = fidelity.ToString(GameConstants.FIDELITY_FORMAT);
+        scoreText.text = totalScore.ToString(GameConstants.SCORE_FORMAT);
 
-        fidelityScore.text = Mathf.FloorToInt(CalculateFidelityScore(fidelity)).ToString("000,000");
-        timeScore.text = Mathf.FloorToInt(CalculateTimeScore(time)).ToString("000,000");
+        fidelityScore.text = Mathf.FloorToInt(CalculateFidelityScore(fidelity)).ToString(GameConstants.SCORE_FORMAT);
+        timeScore.text = Mathf.FloorToInt(CalculateTimeScore(time)).ToString(GameConstants.SCORE_FORMAT);
     }
 
     public void LoginHighscore () {
@@ -193,7 +193,7 @@ public class QMScoreScreen : MonoBehaviour {
 
         // The new-highscore badge needs the player's leaderboard entry to equal the stored score
         // and to reach the saved local highscore.
-        if (playerData != null && (long)playerData["score"] == tempScore && tempScore >= PlayerPrefs.GetInt(tempLevel + "_HIGHSCORE")) {
+        if (playerData != null && (long)playerData["score"] == tempScore && tempScore >= PlayerPrefs.GetInt(tempLevel + GameConstants.PLAYER_PREFS_HIGHSCORE_POSTFIX)) {
             newHighscore.SetActive(true);
             if (InGameMenu.placement == IngameMenuController.Placement.up) {
                 BounceNewHighscoreText();

@@ -22,7 +22,7 @@ public class LinearScaledScoreSystem : IQMScoreSystem
     /// </summary>
     public int AwardScore(QFrame frame)
     {
-        return (int)(fidelity*800000);
+        return (int)(fidelity*GameConstants.FIDELITY_SCORE_SCALE);
     }
 
     public void Reset()
@@ -43,6 +43,6 @@ public class QuadraticScaledScoreSystem : IQMScoreSystem
     public int AwardScore(QFrame frame)
     {
         // Squaring favours high fidelity: 0.9 gives 648000 points, while 0.5 gives only 200000.
-        return (int)(Math.Pow(QuantumMoves.Frame.GetScoreFidelity(), 2) * 800000);
+        return (int)(Math.Pow(QuantumMoves.Frame.GetScoreFidelity(), 2) * GameConstants.FIDELITY_SCORE_SCALE);
     }
 }
