@@ -163,7 +163,7 @@ public class DragFidelity : MonoBehaviour
 			rightBar.fillAmount = val;
 			leftBar.fillAmount = val;
 
-			if (QMFrame.useMaxFidelity && curFid > (float)maxFidelity)
+			if (QMFrame.useMaxFidelity && curFid > maxFidelity)
 			{
 				maxFidelity = curFid;
 				maxFidelityCounter = 0;
@@ -173,17 +173,17 @@ public class DragFidelity : MonoBehaviour
 			{
 				// The peak holds for maxFidelityTimeout seconds after each new high. After that it
 				// falls by maxFidelityDropRate per second, so 0.1 takes 10 s to drop by 1.
-				if ((float)maxFidelityCounter < maxFidelityTimeout)
+				if (maxFidelityCounter < maxFidelityTimeout)
 				{
 					maxFidelityCounter += Time.deltaTime;
 				}
 				else
 				{
-					if ((float)maxFidelity > 0)
+					if (maxFidelity > 0)
 						maxFidelity -= Time.deltaTime * maxFidelityDropRate;
 				}
 
-				var maxFidelityAmount = zeroFidelityFill + (0.5f - zeroFidelityFill) * (float)maxFidelity;
+				var maxFidelityAmount = zeroFidelityFill + (0.5f - zeroFidelityFill) * maxFidelity;
 				rightMax.fillAmount = maxFidelityAmount;
 				leftMax.fillAmount = maxFidelityAmount;
 			}

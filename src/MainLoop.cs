@@ -141,7 +141,7 @@ public class MainLoop : MonoBehaviour {
         float pauseTime = 0.4f;
 
         // The score is read here, before the frame is stopped and reset further down.
-        int totalScore = (int)QuantumMoves.ScoreScreen.CalculateTotalScore(time, fidelity, level);
+        int totalScore = QuantumMoves.ScoreScreen.CalculateTotalScore(time, fidelity, level);
 
         int highscore = PlayerPrefs.GetInt(level.GetName() + GameConstants.PLAYER_PREFS_HIGHSCORE_POSTFIX);
         bool beatHighscore = highscore < totalScore;

@@ -60,7 +60,7 @@ public class MovesTarget : MonoBehaviour, IQMTarget {
 		else
 		{
 			gameObject.SetActive(true);
-			Vector3 pos = ((Vector3) frame.getTargetArea(0).center);
+			Vector3 pos = frame.getTargetArea(0).center;
 			pos.z = transform.position.z;
 			transform.position = pos;
 			// The target is placed at the area's world x, and then the local y is pinned to the

@@ -202,7 +202,7 @@ public class QMDragger : MonoBehaviour, IDragger, IPointerDownHandler, IPointerU
         {
             lastPosition = eventData.position;
             QuantumMoves.Frame.qFrame.updatePotential(lastPosition.x + offset.x, lastPosition.y + offset.y, 2);
-            dragger.position = (Vector3)QuantumMoves.Frame.qFrame.getCurrentPoint();
+            dragger.position = QuantumMoves.Frame.qFrame.getCurrentPoint();
 
             // The release hint is shown while the current position would satisfy the victory
             // conditions.
@@ -231,7 +231,7 @@ public class QMDragger : MonoBehaviour, IDragger, IPointerDownHandler, IPointerU
         isLocked = false;
         circleDragger.SetTrigger("Idle");
         isEnabled = false;
-        dragger.position = (Vector3)QuantumMoves.Frame.qFrame.getStartPoint();
+        dragger.position = QuantumMoves.Frame.qFrame.getStartPoint();
         // The circle graphic is offset vertically to sit on the potential at the start point.
         circleDragger.transform.localPosition = startDraggerPosition + Vector3.up * GetPotentialOffsetY();
         releaseHint.SetActive(false);

@@ -64,7 +64,7 @@ public class QMScoreScreen : MonoBehaviour {
     ObscuredInt CalculateFidelityScore(ObscuredDouble fidelity) {
         // Squared fidelity times 800000: 0.5 gives 200000, 1.0 gives 800000, so the most total is
         // one million.
-        return Mathf.FloorToInt(Mathf.Pow((float)(fidelity), 2) * GameConstants.FIDELITY_SCORE_SCALE);
+        return Mathf.FloorToInt(Mathf.Pow((float)fidelity, 2) * GameConstants.FIDELITY_SCORE_SCALE);
     }
 
     public void DeactivateScoreScreen () {
