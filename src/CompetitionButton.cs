@@ -70,15 +70,15 @@ public class CompetitionButton : MonoBehaviour
 
         print(unityWebRequest.downloadHandler.text);
 
-        var myObject = JSON.Parse(unityWebRequest.downloadHandler.text);
+        var response = JSON.Parse(unityWebRequest.downloadHandler.text);
 
         // A missing data or competitions_active field parses as false, so the button stays hidden.
-        bool competitions_active = myObject["data"]["competitions_active"].AsBool;
+        bool competitions_active = response["data"]["competitions_active"].AsBool;
 
         if (competitions_active)
         {
             // The description is stored before the button appears, so a click can use it.
-            CompetitionManager.instance.description=myObject["data"]["description"];
+            CompetitionManager.instance.description=response["data"]["description"];
             competeMenuButton.gameObject.SetActive(true);
         }
     }

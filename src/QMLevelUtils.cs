@@ -41,9 +41,9 @@ public class QMLevelUtils {
     /// <summary>
     /// Values with no matching case get a no-op setup rather than throwing.
     /// </summary>
-    public static IQMLevelSetup getLevelSetup(QMLevelSetup SS, IQMLevel level)
+    public static IQMLevelSetup getLevelSetup(QMLevelSetup setup, IQMLevel level)
     {
-        switch (SS)
+        switch (setup)
         {
             case QMLevelSetup.none:
                 return new QMLevelSetupNull();
